@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FaderCaller : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		ScreenFaderSingleton.Instance.DebugSpawn ();
+	}
+}
