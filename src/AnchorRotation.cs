@@ -20,7 +20,7 @@ public class AnchorRotation : MonoBehaviour {
             {
                 Vector3 angles = rotation * Time.deltaTime;
                 Quaternion deltaRotation = Quaternion.Euler(angles);
-                childRB.MoveRotation(deltaRotation);
+                childRB.MoveRotation(childRB.rotation * deltaRotation);
             }
             else
             {

@@ -21,6 +21,7 @@ public class BillingManager : Singleton<BillingManager> {
 	private static System.Action<bool> CallBack;
 	public static void init()
 	{
+		LoadStore();
 	}
 
 	public static void LoadStore(System.Action<bool> callBack = null)

@@ -27,6 +27,7 @@ public class GameController : Singleton<GameController>
 
 	private void Awake ()
 	{
+		GameVariables.gameHasStarted = false;
 		// The ship table is loaded in Awake so it is ready before any Start, including the
 		// PlayerController's Start that reads the equipped ship model.
 		SpaceShipTable.LoadTable();
@@ -37,6 +38,8 @@ public class GameController : Singleton<GameController>
 	{
 		SoundManager.instance.Init();
 		SoundManager.instance.PlayBgm(SoundManager.SoundType.BGM, SoundManager.BGMName.main_bgm.ToString());
+		AnalyticsManager.Instance.Init();
+		BillingManager.init();
 
 		pc = playerShipTrans.gameObject.GetComponent<PlayerController> ();
 		ActivateMenu (1.1f);

@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Advertisements;
+using System.Collections;
+
+public class ScreenFaderSingleton : Singleton<ScreenFaderSingleton>
+{
+	public float fadeTime = 0.3f;
+
+	public bool IsInterstisialsAdReady
+	{
+		get
+		{
+			return Advertisement.IsReady("video");
+		}
+	}
+
+	public void LoadInterstitialAd()
+	{
+		Advertisement.Load("video");
+	}
+
+	public void DebugSpawn()
+	{
+		if (FaderReferenceSetup.ourFaderReference == null)
+		{
+			GameObject fader = Instantiate(GameVariables.screenFaderPrefab) as GameObject;
+			DontDestroyOnLoad(fader);
+		}
+	}
+
+	public void FadeAndLoadPlayerSelectScene()
+	{
+		if (SceneManager.GetActiveScene().name == "PlayerSelect")
+		{
+			FadeAndLoadScene("Game");
+		}
+		else
+		{
+			FadeAndLoadScene("PlayerSelect");
+		}
+	}
+
+	public void FadeAndLoadScene(string sceneName)
+	{
+		if (FaderReferenceSetup.ourFaderReference == null)
+		{
+			SceneManager.LoadScene(sceneName);
+			return;
+		}
+		StartCoroutine(FadeAndLoad(sceneName, FaderReferenceSetup.ourFaderReference.faderCanvasGroup));
+	}
+
+	IEnumerator FadeAndLoad(string sceneName, CanvasGroup fader)
+	{
+		fader.blocksRaycasts = true;
+		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
+		{
+			fader.alpha = t / fadeTime;
+			yield return null;
+		}
+		fader.alpha = 1f;
+
+		SceneManager.LoadScene(sceneName);
+		yield return null;
+
+		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
+		{
+			fader.alpha = 1f - t / fadeTime;
+			yield return null;
+		}
+		fader.alpha = 0f;
+		fader.blocksRaycasts = false;
+	}
+}

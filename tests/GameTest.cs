@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Every test starts from a fresh engine, empty PlayerPrefs and reset game statics, and runs the host's own
+/// prefabs and scenes. The game shares statics, so the tests run one at a time.
+/// </summary>
+public abstract class GameTest
+{
+	protected List<string> log = new List<string>();
+
+	protected GameTest()
+	{
+		Scenes.Register();
+		Engine.Reset();
+		Engine.log = log.Add;
+		PlayerPrefs.DeleteAll();
+		Application.platform = RuntimePlatform.Android;
+		Advertisement.result = ShowResult.Finished;
+		UnityEngine.Random.InitState(7);
+		GameVariables.gameHasStarted = false;
+		GameVariables.playerDistanceVar = GameVariables.playerHighestDistanceVar = 0;
+		GameVariables.playerGemScore = GameVariables.playerHighestGemScore = 0;
+		GameVariables.numOfRoundsPlayed = 0;
+		SpaceShipTable.spaceShipDatas.Clear();
+		SpaceShipTable.isLoadTable = false;
+		SpaceShipTable.selectSpaceShipID = SpaceShipTable.equipSpaceShipID = -1;
+	}
+
+	/// <summary>The table gate: the test fills the ship table from its own data (DESIGN.md 4).</summary>
+	protected static void Ships()
+	{
+		string[] rows = { "0\tScout\tnone\t0", "1\tComet\tdia\t30", "2\tNova\tinapp\t0" };
+		foreach (string row in rows)
+		{
+			string[] f = row.Split('\t');
+			SpaceShipData data = new SpaceShipData(new JSONObject(string.Format("{{\"id\":{0},\"name\":\"{1}\",\"priceType\":\"{2}\",\"price\":{3}}}", f[0], f[1], f[2], f[3])));
+			SpaceShipTable.spaceShipDatas.Add(data.id, data);
+		}
+		SpaceShipTable.selectSpaceShipID = SpaceShipTable.equipSpaceShipID = 0;
+		SpaceShipTable.isLoadTable = true;
+	}
+
+	/// <summary>Loads the game scene with ships, runs its first frame and closes the startup ad.</summary>
+	protected void OpenGame(bool closeAd = true)
+	{
+		Ships();
+		Engine.LoadScene("Game");
+		Engine.Run(0.05f);
+		if (closeAd)
+		{
+			Click("X");
+		}
+	}
+
+	/// <summary>From the game scene to a round in flight: menu, Play, Got it.</summary>
+	protected PlayerController Fly()
+	{
+		OpenGame();
+		Engine.Run(1.5f);
+		Click("Play");
+		Click("GotIt");
+		Engine.Run(0.5f);
+		return Object.FindObjectOfType<PlayerController>();
+	}
+
+	protected static void Click(string name)
+	{
+		UnityEngine.UI.Button button = Program.Clickable().First(b => b.name == name);
+		UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(button.gameObject);
+		button.onClick.Invoke();
+		Engine.Step();
+	}
+
+	protected static bool CanClick(string name)
+	{
+		return Program.Clickable().Any(b => b.name == name);
+	}
+
+	protected static T Find<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+}
