@@ -35,6 +35,7 @@ public abstract class GameTest
 	/// <summary>The table gate: the test fills the ship table from its own data (DESIGN.md 4).</summary>
 	protected static void Ships()
 	{
+		SpaceShipTable.spaceShipDatas.Clear();
 		string[] rows = { "0\tScout\tnone\t0", "1\tComet\tdia\t30", "2\tNova\tinapp\t0" };
 		foreach (string row in rows)
 		{
