@@ -10,7 +10,7 @@ using Xunit;
 /// Every test starts from a fresh engine, empty PlayerPrefs and reset game statics, and runs the host's own
 /// prefabs and scenes. The game shares statics, so the tests run one at a time.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
 	protected List<string> log = new List<string>();
 
@@ -30,6 +30,11 @@ public abstract class GameTest
 		SpaceShipTable.spaceShipDatas.Clear();
 		SpaceShipTable.isLoadTable = false;
 		SpaceShipTable.selectSpaceShipID = SpaceShipTable.equipSpaceShipID = -1;
+	}
+
+	public void Dispose()
+	{
+		Assert.DoesNotContain(log, l => l.Contains("Exception:"));
 	}
 
 	/// <summary>The table gate: the test fills the ship table from its own data (DESIGN.md 4).</summary>
