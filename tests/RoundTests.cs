@@ -100,7 +100,7 @@ public class FlightTests : GameTest
 		Assert.Equal(radius, Vector3.Distance(pc.transform.position, anchor.position), 1);
 		Assert.True(pc.transform.position.y > y + 8f);
 		Assert.True(pc.lR.enabled);
-		Assert.False(pc.boundaryGameObject.GetComponentsInChildren<BoxCollider>().Any(b => b.enabled));
+		Assert.DoesNotContain(pc.boundaryGameObject.GetComponentsInChildren<BoxCollider>(), b => b.enabled);
 		Assert.Equal("move", anchor.GetComponent<Anchor>().anchorObj.state.GetCurrent(0).AnimationName);
 		Assert.Contains("docking_spin", Engine.heard);
 
