@@ -233,14 +233,6 @@ namespace UnityEngine
 		public float g;
 		public float b;
 		public float a;
-
-		public Color(float r, float g, float b, float a = 1f)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
 	}
 
 	public static class Mathf
