@@ -54,22 +54,23 @@ public class ScreenFaderSingleton : Singleton<ScreenFaderSingleton>
 	IEnumerator FadeAndLoad(string sceneName, CanvasGroup fader)
 	{
 		fader.blocksRaycasts = true;
-		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
-		{
-			fader.alpha = t / fadeTime;
-			yield return null;
-		}
-		fader.alpha = 1f;
+		yield return Fade(fader, 1f);
 
 		SceneManager.LoadScene(sceneName);
 		yield return null;
 
+		yield return Fade(fader, 0f);
+		fader.blocksRaycasts = false;
+	}
+
+	IEnumerator Fade(CanvasGroup fader, float to)
+	{
+		float from = fader.alpha;
 		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
 		{
-			fader.alpha = 1f - t / fadeTime;
+			fader.alpha = Mathf.Lerp(from, to, t / fadeTime);
 			yield return null;
 		}
-		fader.alpha = 0f;
-		fader.blocksRaycasts = false;
+		fader.alpha = to;
 	}
 }

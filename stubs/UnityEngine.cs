@@ -554,9 +554,10 @@ namespace UnityEngine
 			string key = systemTypeInstance.Name + ":" + path;
 			if (!s_placeholders.TryGetValue(key, out asset))
 			{
+				bool was = Engine.buildingAsset;
 				Engine.buildingAsset = true;
 				asset = systemTypeInstance == typeof(GameObject) ? new GameObject(path) : (Object)Activator.CreateInstance(systemTypeInstance);
-				Engine.buildingAsset = false;
+				Engine.buildingAsset = was;
 				asset.name = path.Substring(path.LastIndexOf('/') + 1);
 				s_placeholders[key] = asset;
 			}
@@ -1037,6 +1038,17 @@ namespace UnityEngine
 				.Where(mb => mb.enabled && mb.awoken).ToArray();
 		}
 
+		static void SendToStarted(string message)
+		{
+			foreach (MonoBehaviour mb in Running().Where(m => m.started))
+			{
+				if (!mb.destroyed && mb.isActiveAndEnabled)
+				{
+					Send(mb, message);
+				}
+			}
+		}
+
 		/// <summary>One frame: Start, Update, Invokes and coroutines, LateUpdate, triggers, destroys, scene load.</summary>
 		public static void Step()
 		{
@@ -1060,13 +1072,7 @@ namespace UnityEngine
 					Send(mb, "Start");
 				}
 			}
-			foreach (MonoBehaviour mb in Running().Where(m => m.started))
-			{
-				if (!mb.destroyed && mb.isActiveAndEnabled)
-				{
-					Send(mb, "Update");
-				}
-			}
+			SendToStarted("Update");
 			foreach (Invocation i in invokes.Where(i => i.due <= Time.time).OrderBy(i => i.due).ToArray())
 			{
 				if (!invokes.Contains(i))
@@ -1101,13 +1107,7 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll(co => co.done);
-			foreach (MonoBehaviour mb in Running().Where(m => m.started))
-			{
-				if (!mb.destroyed && mb.isActiveAndEnabled)
-				{
-					Send(mb, "LateUpdate");
-				}
-			}
+			SendToStarted("LateUpdate");
 			Physics.Triggers(s_touching);
 			foreach (KeyValuePair<Object, float> d in destroys.Where(d => d.Value <= Time.time).ToArray())
 			{
