@@ -51,7 +51,7 @@ public class GemPickUp : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if (other.CompareTag ("Player"))
+		if (other.CompareTag ("Player") && diaObject.activeSelf)
 		{
 			// Only the round count changes here; it is added to the saved total at round end.
 			GameVariables.playerGemScore = (GameVariables.playerGemScore + 1);
@@ -61,7 +61,7 @@ public class GemPickUp : MonoBehaviour
 			
 			SoundManager.instance.PlaySound(SoundManager.SoundType.SFX, SoundManager.SFXName.dia_get.ToString(), false);
 			// Only the model is hidden. The root and the effect stay active so the effect can
-			// play, which means the trigger collider may remain active.
+			// play; the trigger stays too, but counts nothing until ShowDia shows the model again.
 			diaObject.SetActive(false);
 		}
 	}

@@ -24,7 +24,7 @@ public class ResourcesManager
         object resource = null;
 		
 		if(m_cachedAsset.ContainsKey(path) &&
-		   m_cachedAsset[path] != null)
+		   m_cachedAsset[path] is T)
 		{
 			resource = m_cachedAsset[path];
 		}

@@ -203,11 +203,12 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A volume of zero or less stops the music or all effects. A positive music volume resumes
-    /// bgmSource only when it is not already playing.
+    /// A volume of zero or less stops the music or all effects. The music volume is set on bgmSource,
+    /// and a positive one resumes it only when it is not already playing.
     /// </summary>
     public void ApplyVolum()
     {
+        bgmSource.volume = Music_Volume;
         if (Music_Volume <= 0)
         {
             StopBgm();
@@ -395,7 +396,12 @@ public class SoundManager : MonoBehaviour
                 // leaves this clip's list and goes back to the pool.
                 soundObj.PlaySound(playAudio, () =>
                 {
+                    int at = info.activeSoundObjList.IndexOf(soundObj);
                     info.activeSoundObjList.Remove(soundObj);
+                    if (at <= info.index && info.activeSoundObjList.Count > 0)
+                    {
+                        info.index = (info.index + info.activeSoundObjList.Count - 1) % info.activeSoundObjList.Count;
+                    }
                     m_soundObjectPool.Enqueue(soundObj);
                 }, mSFX_Volume, isLoop);
 
@@ -439,7 +445,12 @@ public class SoundManager : MonoBehaviour
                 SoundObject soundObj = info.activeSoundObjList[info.index];
                 soundObj.PlaySound(playAudio, () =>
                 {
+                    int at = info.activeSoundObjList.IndexOf(soundObj);
                     info.activeSoundObjList.Remove(soundObj);
+                    if (at <= info.index && info.activeSoundObjList.Count > 0)
+                    {
+                        info.index = (info.index + info.activeSoundObjList.Count - 1) % info.activeSoundObjList.Count;
+                    }
                     m_soundObjectPool.Enqueue(soundObj);
                 }, mSFX_Volume, isLoop);
 

@@ -18,6 +18,7 @@ public class SoundObject : MonoBehaviour
         audioSource.volume = volum;
         audioSource.loop = isLoop;
         audioSource.Play();
+        CancelInvoke();
         if (!isLoop)
         {
             // Non-looping sounds stop after the clip length, which runs the end callback. Looping
@@ -49,6 +50,7 @@ public class SoundObject : MonoBehaviour
     public void StopSound(bool skipCallback = false)
     {
         audioSource.Stop();
+        CancelInvoke();
         if (!skipCallback && m_endAction != null)
         {
             m_endAction();

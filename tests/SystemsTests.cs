@@ -130,6 +130,10 @@ public class SystemsSoundTests : GameTest
 		sm.PlayUISound(SFX, "btn_main");
 		Assert.Equal(new[] { false, true, false, false, false }, Sources().Select(s => s.time == 0));
 		Assert.Equal(7, Engine.heard.Count);
+		Engine.Run(0.5f);
+		sm.PlayUISound(SFX, "btn_main");
+		Engine.Run(0.6f);
+		Assert.True(Sources()[2].isPlaying);
 	}
 
 	[Fact]
@@ -158,6 +162,8 @@ public class SystemsSoundTests : GameTest
 		sm.PlayBgm(BGM, "main_bgm");
 		sm.PlaySound(SFX, "docking_spin", true);
 		Assert.Equal(new[] { 0.5f, 0.5f }, new[] { sm.bgmSource.volume, Sources()[0].volume });
+		sm.Music_Volume = 0.25f;
+		Assert.Equal(0.25f, sm.bgmSource.volume);
 		sm.Music_Volume = 0;
 		sm.SFX_Volume = 0;
 		Engine.Run(0.2f);
@@ -189,6 +195,15 @@ public class SystemsSoundTests : GameTest
 			sm.PlaySound(SFX, clip, true);
 		}
 		Assert.Equal(3, Sources().Length);
+		sm.StopSFX();
+		sm.PlaySound(SFX, "dia_get");
+		Engine.Run(0.2f);
+		sm.PlaySound(SFX, "dia_get");
+		Engine.Run(0.2f);
+		sm.PlaySound(SFX, "dia_get", true);
+		Engine.Run(1f);
+		sm.StopSound(SFX, "dia_get");
+		Assert.DoesNotContain(Sources(), s => s.isPlaying);
 	}
 }
 
@@ -275,5 +290,6 @@ public class SystemsServiceTests : GameTest
 		Assert.Same(first, ResourcesManager.LoadAsset<TextAsset>("Systems\\notes"));
 		Engine.RegisterAsset("Systems/notes", new TextAsset { text = "2" });
 		Assert.Same(first, ResourcesManager.LoadAsset<TextAsset>("Systems/notes"));
+		Assert.IsType<Sprite>(ResourcesManager.LoadAsset<Sprite>("Systems/notes"));
 	}
 }
