@@ -16,6 +16,20 @@ public class SoundManager : MonoBehaviour
         public int index;
         public float lastPlayTime;
         public List<SoundObject> activeSoundObjList = new List<SoundObject>();
+
+        /// <summary>
+        /// Takes the object out of the list and keeps index on the object used last; when that one
+        /// itself leaves, index moves to the one used before it.
+        /// </summary>
+        public void Remove(SoundObject soundObj)
+        {
+            int at = activeSoundObjList.IndexOf(soundObj);
+            activeSoundObjList.Remove(soundObj);
+            if (at <= index && activeSoundObjList.Count > 0)
+            {
+                index = (index + activeSoundObjList.Count - 1) % activeSoundObjList.Count;
+            }
+        }
     }
 
     public enum SoundType
@@ -396,12 +410,7 @@ public class SoundManager : MonoBehaviour
                 // leaves this clip's list and goes back to the pool.
                 soundObj.PlaySound(playAudio, () =>
                 {
-                    int at = info.activeSoundObjList.IndexOf(soundObj);
-                    info.activeSoundObjList.Remove(soundObj);
-                    if (at <= info.index && info.activeSoundObjList.Count > 0)
-                    {
-                        info.index = (info.index + info.activeSoundObjList.Count - 1) % info.activeSoundObjList.Count;
-                    }
+                    info.Remove(soundObj);
                     m_soundObjectPool.Enqueue(soundObj);
                 }, mSFX_Volume, isLoop);
 
@@ -445,12 +454,7 @@ public class SoundManager : MonoBehaviour
                 SoundObject soundObj = info.activeSoundObjList[info.index];
                 soundObj.PlaySound(playAudio, () =>
                 {
-                    int at = info.activeSoundObjList.IndexOf(soundObj);
-                    info.activeSoundObjList.Remove(soundObj);
-                    if (at <= info.index && info.activeSoundObjList.Count > 0)
-                    {
-                        info.index = (info.index + info.activeSoundObjList.Count - 1) % info.activeSoundObjList.Count;
-                    }
+                    info.Remove(soundObj);
                     m_soundObjectPool.Enqueue(soundObj);
                 }, mSFX_Volume, isLoop);
 
