@@ -199,7 +199,7 @@ public class PlayerSelectCanvas : MonoBehaviour {
 			UIManager.Instance.PlayButtonClickedSound();
 		}
 
-		Singleton<ScreenFaderSingleton>.Instance.FadeAndLoadPlayerSelectScene();
+		ScreenFaderSingleton.Instance.FadeAndLoadPlayerSelectScene();
 	}
 
 	public void ClosePanel()

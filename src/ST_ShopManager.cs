@@ -235,7 +235,7 @@ public class ST_ShopManager : MonoBehaviour
         canvasGroup.interactable        = false;
         canvasGroup.blocksRaycasts      = false;
         SoundManager.instance.PlayUISound(SoundManager.SoundType.SFX, SoundManager.SFXName.btn_main.ToString(), false);
-        Singleton<ScreenFaderSingleton>.Instance.FadeAndLoadPlayerSelectScene();
+        ScreenFaderSingleton.Instance.FadeAndLoadPlayerSelectScene();
     }
 
     public void OnClickRestoreButton()

@@ -30,11 +30,11 @@ public class TutorialCanvas : MonoBehaviour
         UIManager.Instance.FadeTitlePanel();
         // The interstitial is requested only when one is not already ready, and before the game
         // starts.
-        if(!Singleton<ScreenFaderSingleton>.Instance.IsInterstisialsAdReady)
+        if(!ScreenFaderSingleton.Instance.IsInterstisialsAdReady)
         {
-            Singleton<ScreenFaderSingleton>.Instance.LoadInterstitialAd();
+            ScreenFaderSingleton.Instance.LoadInterstitialAd();
         }
-        Singleton<GameController>.Instance.StartGame();
+        GameController.Instance.StartGame();
     }
 
     //Will activate the tutorial canvas image
