@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Spine;
 using Spine.Unity;
 
 /// <summary>
@@ -56,9 +55,7 @@ public class GameController : Singleton<GameController>
 
 		SoundManager.instance.PlaySound(SoundManager.SoundType.SFX, SoundManager.SFXName.spaceship_start.ToString(), false);
 
-		// The returned track entry is not used; only the "start" animation on track 0 matters
-		// here.
-		TrackEntry trackEntry = caseObject.state.SetAnimation(0, "start", false);
+		caseObject.state.SetAnimation(0, "start", false);
 		GameVariables.gameHasStarted = true;
 		isGameOver = false;
 	}
