@@ -105,7 +105,7 @@ public class AnchorCreation : MonoBehaviour {
 	Anchor _CreateAnchor()
 	{
 		int anchorType = UnityEngine.Random.Range(0, typesOfAnchors.Length);
-		GameObject temp = (GameObject)Instantiate(typesOfAnchors[anchorType], new Vector3(-9999f, 0f, 0f), Quaternion.identity);
+		GameObject temp = Instantiate(typesOfAnchors[anchorType], new Vector3(-9999f, 0f, 0f), Quaternion.identity);
 		temp.tag = "AnchorPoint";
 		Anchor res = temp.GetComponent<Anchor>();
 		res.DeactiveAnchor();

@@ -54,7 +54,7 @@ public class GemPickUp : MonoBehaviour
 		if (other.CompareTag ("Player") && diaObject.activeSelf)
 		{
 			// Only the round count changes here; it is added to the saved total at round end.
-			GameVariables.playerGemScore = (GameVariables.playerGemScore + 1);
+			GameVariables.playerGemScore = GameVariables.playerGemScore + 1;
 
 			diaEffect.gameObject.SetActive(true);
 			diaEffect.state.SetAnimation(0, "animation", false);

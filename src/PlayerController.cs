@@ -73,7 +73,7 @@ public class PlayerController : MonoBehaviour
 		playerTrans = transform;
 		GameObject currentShipPrefab = SpaceShipTable.equipSpaceShip.model;
 
-		meshForPointingDir = Instantiate(currentShipPrefab) as GameObject;
+		meshForPointingDir = Instantiate(currentShipPrefab);
 		meshForPointingDir.transform.parent = transform;
 		meshForPointingDir.transform.localPosition = Vector3.zero;
 		meshForPointingDir.transform.localScale = Vector3.one;
@@ -82,7 +82,7 @@ public class PlayerController : MonoBehaviour
 		for (int i = 0; i < anchorPathCirclesCount; i++)
 		{
 			// Path markers are parked at y = -50 while unused, not deactivated.
-			GameObject anchPathPoint = Instantiate(anchorCirclePathSprite, new Vector3(0, -50, 0), Quaternion.identity)as GameObject;
+			GameObject anchPathPoint = Instantiate(anchorCirclePathSprite, new Vector3(0, -50, 0), Quaternion.identity);
 			anchorCirclePathSpriteObjects.Add(anchPathPoint);
 		}
 		
@@ -170,7 +170,7 @@ public class PlayerController : MonoBehaviour
             if (literalDistanceTraveled > previousDistance + 0.5f)
             {
                 float newDist = (literalDistanceTraveled / 4);
-                GameVariables.playerDistanceVar = (int)(newDist);
+                GameVariables.playerDistanceVar = (int)newDist;
                 previousDistance = literalDistanceTraveled;
             }
         }
@@ -387,7 +387,7 @@ public class PlayerController : MonoBehaviour
 		DeactivatePathCirclingSprites();
 
 		gc.CallFinishLine(transform.position.y);
-		gc.endHeightText.text = (GameVariables.playerDistanceVar).ToString() + "m";
+		gc.endHeightText.text = GameVariables.playerDistanceVar.ToString() + "m";
 		
 		SoundManager.instance.PlaySound(SoundManager.SoundType.SFX, SoundManager.SFXName.spaceship_die.ToString(),  false);
 		

@@ -30,7 +30,7 @@ public class RandomGemSpawning : MonoBehaviour
 	{
 		for (int i = 0; i < numOfGemsToPool; i++) 
 		{
-			gemGO = Instantiate(gemPrefabToUse, new Vector3(0, -60, 0), Quaternion.identity) as GameObject;
+			gemGO = Instantiate(gemPrefabToUse, new Vector3(0, -60, 0), Quaternion.identity);
 			GemPickUp g = gemGO.GetComponent<GemPickUp>();
 			gemTrans.Add(g);
 			gemGO.SetActive(false);

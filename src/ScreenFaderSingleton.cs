@@ -24,7 +24,7 @@ public class ScreenFaderSingleton : Singleton<ScreenFaderSingleton>
 	{
 		if (FaderReferenceSetup.ourFaderReference == null)
 		{
-			GameObject fader = Instantiate(GameVariables.screenFaderPrefab) as GameObject;
+			GameObject fader = Instantiate(GameVariables.screenFaderPrefab);
 			DontDestroyOnLoad(fader);
 		}
 	}

@@ -104,7 +104,7 @@ public class StartupBootstrapAd : MonoBehaviour
             Time.timeScale = 0;
             // The int overload of Range excludes the maximum, so three ads give an index from 0 to
             // 2.
-            currentAdIndex = Random.Range(0, dictIndexForURLs); ;
+            currentAdIndex = Random.Range(0, dictIndexForURLs);
             mainAdImage.sprite = localBootStrapAds[currentAdIndex].appImageSprite;
             adIsReady = true;
         }

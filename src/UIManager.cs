@@ -50,7 +50,7 @@ public class UIManager : Singleton<UIManager>
 	{
 		PlayButtonClickedSound();
 		bool showedTut = PlayerPrefs.GetInt("showedTut") == 1;
-		GameObject tutorial = Instantiate(GameVariables.tutorialCanvasPrefab) as GameObject;
+		GameObject tutorial = Instantiate(GameVariables.tutorialCanvasPrefab);
 		tutorial.GetComponent<TutorialCanvas>().CallForTutorialCanvas();
 		if (showedTut)
 		{
