@@ -134,16 +134,16 @@ public class AnchorCreation : MonoBehaviour {
 
 	public Anchor RespawnNextAnchor()
 	{
-		float temp1 = UnityEngine.Random.Range(Mathf.Max(anchorPosXAxisMin, target.position.x - 8f), Mathf.Min(anchorPosXAxisMax, target.position.x + 8f));
-		float temp2 = UnityEngine.Random.Range (anchorPosYAxisMin - (anchorPosYAxisMin * 0.3f * difficult / 100f), anchorPosYAxisMax - (anchorPosYAxisMax * 0.5f * difficult / 100f));
+		float xPos = UnityEngine.Random.Range(Mathf.Max(anchorPosXAxisMin, target.position.x - 8f), Mathf.Min(anchorPosXAxisMax, target.position.x + 8f));
+		float yGap = UnityEngine.Random.Range (anchorPosYAxisMin - (anchorPosYAxisMin * 0.3f * difficult / 100f), anchorPosYAxisMax - (anchorPosYAxisMax * 0.5f * difficult / 100f));
 
 		if(lastAnchor != null)
 			tempAnchorPos = lastAnchor.CachedTransform.position;
 		else
 			tempAnchorPos = startAnchorPos;
 
-		tempAnchorPos.x = (int)temp1;
-		tempAnchorPos.y += (int)temp2;
+		tempAnchorPos.x = (int)xPos;
+		tempAnchorPos.y += (int)yGap;
 
 		Anchor anchor = GetAnchor();
 		anchor.CachedTransform.position = tempAnchorPos;
@@ -166,16 +166,16 @@ public class AnchorCreation : MonoBehaviour {
 
 	public Anchor RespawnPrevAnchor()
 	{
-		float temp1 = UnityEngine.Random.Range(anchorPosXAxisMin, anchorPosXAxisMax);
-		float temp2 = UnityEngine.Random.Range (anchorPosYAxisMin - (anchorPosYAxisMin * 0.3f * difficult / 100f), anchorPosYAxisMax - (anchorPosYAxisMax * 0.5f * difficult / 100f));
+		float xPos = UnityEngine.Random.Range(anchorPosXAxisMin, anchorPosXAxisMax);
+		float yGap = UnityEngine.Random.Range (anchorPosYAxisMin - (anchorPosYAxisMin * 0.3f * difficult / 100f), anchorPosYAxisMax - (anchorPosYAxisMax * 0.5f * difficult / 100f));
 
 		if (firstAnchor != null)
 			tempAnchorPos = firstAnchor.CachedTransform.position;
 		else
 			tempAnchorPos = startAnchorPos;
 
-		tempAnchorPos.x = (int)temp1;
-		tempAnchorPos.y -= (int)temp2;
+		tempAnchorPos.x = (int)xPos;
+		tempAnchorPos.y -= (int)yGap;
 
 		Anchor anchor = GetAnchor();
 		anchor.CachedTransform.position = tempAnchorPos;

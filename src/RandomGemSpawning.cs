@@ -24,7 +24,7 @@ public class RandomGemSpawning : MonoBehaviour
 	int currentGem;
 
 	GameObject gemGO;
-	List<GemPickUp> gemTrans = new List<GemPickUp>();
+	List<GemPickUp> gemPool = new List<GemPickUp>();
 	// Use this for initialization
 	void Start () 
 	{
@@ -32,7 +32,7 @@ public class RandomGemSpawning : MonoBehaviour
 		{
 			gemGO = Instantiate(gemPrefabToUse, new Vector3(0, -60, 0), Quaternion.identity);
 			GemPickUp g = gemGO.GetComponent<GemPickUp>();
-			gemTrans.Add(g);
+			gemPool.Add(g);
 			gemGO.SetActive(false);
 		}
 
@@ -69,11 +69,11 @@ public class RandomGemSpawning : MonoBehaviour
 			currentGem = 0;
 		}
 
-		gemTrans[currentGem].CachedTransform.position = new Vector3(0, transform.position.y + 40, 0);
+		gemPool[currentGem].CachedTransform.position = new Vector3(0, transform.position.y + 40, 0);
 
-		CheckProximityToAnchorPoint(gemTrans[currentGem].CachedTransform.position, 2);
+		CheckProximityToAnchorPoint(gemPool[currentGem].CachedTransform.position, 2);
 
-		gemTrans[currentGem].ShowDia();
+		gemPool[currentGem].ShowDia();
 
 		currentGem++;
 	}
@@ -86,7 +86,7 @@ public class RandomGemSpawning : MonoBehaviour
 		{
 			if (hitColliders[i].CompareTag("AnchorPoint"))
 			{
-				gemTrans[currentGem].CachedTransform.position = new Vector3(0, gemTrans[currentGem].CachedTransform.position.y + 4, 0);
+				gemPool[currentGem].CachedTransform.position = new Vector3(0, gemPool[currentGem].CachedTransform.position.y + 4, 0);
 			}
 		}
 	}

@@ -56,7 +56,7 @@ public class StartupBootstrapAd : MonoBehaviour
     private int currentAdIndex;
 
     //Private count of the ads available to show
-    private int dictIndexForURLs;
+    private int numOfAdsAvailable;
 
     //Before the UI Panel is shown, we will assign our events to the buttons and begin to check if there are any local assets to show on startup
     public void OnEnable()
@@ -85,11 +85,11 @@ public class StartupBootstrapAd : MonoBehaviour
     //First count the ads
     public void StartBootStrapAd()
     {
-        // Leaves dictIndexForURLs at the array length, the exclusive upper bound for the random
+        // Leaves numOfAdsAvailable at the array length, the exclusive upper bound for the random
         // pick.
         for (int i = 0; i < localBootStrapAds.Length; i++)
         {
-            dictIndexForURLs += 1;
+            numOfAdsAvailable += 1;
         }
 
         ShowRandomLocalAssets();
@@ -98,13 +98,13 @@ public class StartupBootstrapAd : MonoBehaviour
     //We start by showing a random app in our list
     public void ShowRandomLocalAssets()
     {
-        if (dictIndexForURLs != 0)
+        if (numOfAdsAvailable != 0)
         {
             // Gameplay is paused while the panel is shown. Both buttons restore timeScale 1.
             Time.timeScale = 0;
             // The int overload of Range excludes the maximum, so three ads give an index from 0 to
             // 2.
-            currentAdIndex = Random.Range(0, dictIndexForURLs);
+            currentAdIndex = Random.Range(0, numOfAdsAvailable);
             mainAdImage.sprite = localBootStrapAds[currentAdIndex].appImageSprite;
             adIsReady = true;
         }
