@@ -71,10 +71,10 @@ namespace UnityEngine
 			{
 				return (sphere == a ? b : a).Meets(sphere.worldCenter, sphere.radius);
 			}
-			BoxCollider x = (BoxCollider)a;
-			BoxCollider y = (BoxCollider)b;
-			Vector3 xl = x.min, xh = x.max, yl = y.min, yh = y.max;
-			return xl.x <= yh.x && yl.x <= xh.x && xl.y <= yh.y && yl.y <= xh.y && xl.z <= yh.z && yl.z <= xh.z;
+			BoxCollider boxA = (BoxCollider)a;
+			BoxCollider boxB = (BoxCollider)b;
+			Vector3 aMin = boxA.min, aMax = boxA.max, bMin = boxB.min, bMax = boxB.max;
+			return aMin.x <= bMax.x && bMin.x <= aMax.x && aMin.y <= bMax.y && bMin.y <= aMax.y && aMin.z <= bMax.z && bMin.z <= aMax.z;
 		}
 
 		static Collider[] All()

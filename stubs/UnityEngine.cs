@@ -215,12 +215,12 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		internal GameObject gameObject_;
+		GameObject m_GameObject;
 
 		public GameObject gameObject
 		{
-			get { return gameObject_; }
-			internal set { gameObject_ = value; }
+			get { return m_GameObject; }
+			internal set { m_GameObject = value; }
 		}
 
 		public Transform transform { get { return gameObject.transform; } }
