@@ -134,7 +134,7 @@ public static class Scenes
 		ad.mainAdButton = Press(Make("AdButton", ad.bootstrappingAdPanelChild));
 		ad.adXButton = Press(Make("X", ad.bootstrappingAdPanelChild));
 		ad.localBootStrapAds = new OurLocalGameAdAssets[3];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < ad.localBootStrapAds.Length; i++)
 		{
 			ad.localBootStrapAds[i] = new OurLocalGameAdAssets { appTitle = "House game " + (i + 1), appImageSprite = Blank("house_ad_" + (i + 1)), appStorePage = "market://details?id=house.game" + (i + 1) };
 		}
@@ -295,7 +295,7 @@ public static class Scenes
 		select.playerPurchaseButtons = new Button[6];
 		select.buttonLockImages = new Image[6];
 		select.allPossibleShips = new SpriteRenderer[6];
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < select.playerPrices.Length; i++)
 		{
 			GameObject shipButton = Make(i == 0 ? "Default_Player" : "NonDefaultPlayer" + i, canvas);
 			Label(Make("PriceText", shipButton));
