@@ -37,7 +37,7 @@ public abstract class GameTest : System.IDisposable
 		Assert.DoesNotContain(log, l => l.Contains("Exception:"));
 	}
 
-	/// <summary>The table gate: the test fills the ship table from its own data (DESIGN.md 4).</summary>
+	/// <summary>The ship table is stored encrypted and never decrypted here, so the test fills it from its own data.</summary>
 	protected static void Ships()
 	{
 		SpaceShipTable.spaceShipDatas.Clear();

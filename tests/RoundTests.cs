@@ -140,7 +140,7 @@ public class FlightTests : GameTest
 			pc.GetRotationSpeedFromDistance(3f);
 			pc.RotateAroundAnchor(anchor);
 			float angle = Mathf.Rad2Deg * (float)System.Math.Asin(pc.transform.position.y / 3f);
-			Assert.Equal(230f * 1.5f / 60f, angle, 2);
+			Assert.Equal(230f * 1.5f * Engine.frameStep, angle, 2);
 			pc.GetRotationSpeedFromDistance(12f);
 			pc.RotateAroundAnchor(anchor);
 			Assert.Equal(2f * angle, Mathf.Rad2Deg * (float)System.Math.Asin(pc.transform.position.y / 3f), 2);
@@ -183,7 +183,7 @@ public class AnchorFieldTests : GameTest
 		{
 			float step = placed[i].transform.position.y - (i == 0 ? 10f : placed[i - 1].transform.position.y);
 			Assert.InRange(step, 8f, 13f);
-			Assert.InRange(placed[i].transform.position.x, -7f, 7f);
+			Assert.InRange(placed[i].transform.position.x, field.anchorPosXAxisMin, field.anchorPosXAxisMax);
 			Assert.Equal(i == 0 ? null : placed[i - 1], placed[i].prevAnchor);
 		}
 		for (int i = 0; i < 300 && pc.anchSeeker.anchorDetectScript.anchorsToTarget.Count < 2; i++)

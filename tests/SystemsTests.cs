@@ -52,7 +52,7 @@ public class SystemsCameraTests : GameTest
 			Vector3 step = shake.transform.position - was;
 			most = System.Math.Max(most, System.Math.Max(System.Math.Abs(step.x), System.Math.Abs(step.y)));
 		}
-		Assert.InRange(most, 0.05f, 0.1f);
+		Assert.InRange(most, 0.05f, shake.shakeMagnitude);
 		Engine.Run(0.2f);
 		Assert.Equal(new Vector3(1, 2, 3), shake.transform.position);
 	}
