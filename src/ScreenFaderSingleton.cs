@@ -54,23 +54,26 @@ public class ScreenFaderSingleton : Singleton<ScreenFaderSingleton>
 	IEnumerator FadeAndLoad(string sceneName, CanvasGroup fader)
 	{
 		fader.blocksRaycasts = true;
-		yield return Fade(fader, 1f);
+		yield return Fade(fader, 1f, fadeTime);
 
 		SceneManager.LoadScene(sceneName);
 		yield return null;
 
-		yield return Fade(fader, 0f);
+		yield return Fade(fader, 0f, fadeTime);
 		fader.blocksRaycasts = false;
 	}
 
-	IEnumerator Fade(CanvasGroup fader, float to)
+	/// <summary>
+	/// Lerps the group's alpha to the given value over that much unscaled time.
+	/// </summary>
+	public static IEnumerator Fade(CanvasGroup group, float to, float time)
 	{
-		float from = fader.alpha;
-		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
+		float from = group.alpha;
+		for (float t = 0f; t < time; t += RealTime.deltaTime)
 		{
-			fader.alpha = Mathf.Lerp(from, to, t / fadeTime);
+			group.alpha = Mathf.Lerp(from, to, t / time);
 			yield return null;
 		}
-		fader.alpha = to;
+		group.alpha = to;
 	}
 }

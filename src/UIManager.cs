@@ -89,17 +89,10 @@ public class UIManager : Singleton<UIManager>
 	IEnumerator FadePanel(CanvasGroup panel)
 	{
 		bool show = panel.alpha == 0f;
-		float from = panel.alpha;
-		float to = show ? 1f : 0f;
 		panel.interactable = false;
 		panel.blocksRaycasts = false;
 
-		for (float t = 0f; t < fadeTime; t += RealTime.deltaTime)
-		{
-			panel.alpha = Mathf.Lerp(from, to, t / fadeTime);
-			yield return null;
-		}
-		panel.alpha = to;
+		yield return ScreenFaderSingleton.Fade(panel, show ? 1f : 0f, fadeTime);
 		panel.interactable = show;
 		panel.blocksRaycasts = show;
 	}
