@@ -61,18 +61,10 @@ public static class Program
 			Engine.pointer = false;
 			return true;
 		case "click":
-			Button button = Clickable().FirstOrDefault(b => b.name == arg);
-			if (button == null)
+			if (!Click(arg))
 			{
 				Console.WriteLine("no button " + arg + " to press");
-				return true;
 			}
-			if (EventSystem.current != null)
-			{
-				EventSystem.current.SetSelectedGameObject(button.gameObject);
-			}
-			button.onClick.Invoke();
-			Engine.Step();
 			return true;
 		case "pause":
 		case "resume":
@@ -80,6 +72,23 @@ public static class Program
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>Presses the button of that name, if a player could, and runs the frame; false when there is none.</summary>
+	public static bool Click(string name)
+	{
+		Button button = Clickable().FirstOrDefault(b => b.name == name);
+		if (button == null)
+		{
+			return false;
+		}
+		if (EventSystem.current != null)
+		{
+			EventSystem.current.SetSelectedGameObject(button.gameObject);
+		}
+		button.onClick.Invoke();
+		Engine.Step();
+		return true;
 	}
 
 	static void Log(string line)

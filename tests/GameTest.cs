@@ -77,10 +77,7 @@ public abstract class GameTest : System.IDisposable
 
 	protected static void Click(string name)
 	{
-		UnityEngine.UI.Button button = Program.Clickable().First(b => b.name == name);
-		UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(button.gameObject);
-		button.onClick.Invoke();
-		Engine.Step();
+		Assert.True(Program.Click(name), "no button " + name + " to press");
 	}
 
 	protected static bool CanClick(string name)
