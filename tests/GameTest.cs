@@ -44,12 +44,18 @@ public abstract class GameTest : System.IDisposable
 		string[] rows = { "0\tScout\tnone\t0", "1\tComet\tdia\t30", "2\tNova\tinapp\t0" };
 		foreach (string row in rows)
 		{
-			string[] f = row.Split('\t');
-			SpaceShipData data = new SpaceShipData(new JSONObject(string.Format("{{\"id\":{0},\"name\":\"{1}\",\"priceType\":\"{2}\",\"price\":{3}}}", f[0], f[1], f[2], f[3])));
+			SpaceShipData data = Ship(row);
 			SpaceShipTable.spaceShipDatas.Add(data.id, data);
 		}
 		SpaceShipTable.selectSpaceShipID = SpaceShipTable.equipSpaceShipID = 0;
 		SpaceShipTable.isLoadTable = true;
+	}
+
+	/// <summary>One ship from a row of id, name, price type and price, separated by tabs.</summary>
+	protected static SpaceShipData Ship(string row)
+	{
+		string[] f = row.Split('\t');
+		return new SpaceShipData(new JSONObject(string.Format("{{\"id\":{0},\"name\":\"{1}\",\"priceType\":\"{2}\",\"price\":{3}}}", f[0], f[1], f[2], f[3])));
 	}
 
 	/// <summary>Loads the game scene with ships, runs its first frame and closes the startup ad.</summary>

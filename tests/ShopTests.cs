@@ -15,7 +15,7 @@ public class ShopTests : GameTest
 		if (inapp != 2)
 		{
 			SpaceShipTable.spaceShipDatas.Remove(2);
-			SpaceShipTable.spaceShipDatas.Add(inapp, new SpaceShipData(new JSONObject("{\"id\":" + inapp + ",\"name\":\"Star\",\"priceType\":\"inapp\",\"price\":0}")));
+			SpaceShipTable.spaceShipDatas.Add(inapp, Ship(inapp + "\tStar\tinapp\t0"));
 		}
 		GameVariables.playerHighestGemScore = gems;
 		SpaceShipTable.equipSpaceShipID = equip;
